@@ -561,6 +561,7 @@ namespace KNmSanciBD
 
             var factory = new ServiceWrapper<ISanctionService>(valueA, valueB);
             com = factory.Channel;
+            ((IClientChannel)com).Faulted += OnChannelFaulted;
         }
         private void OnChannelFaulted(object sender, EventArgs e)
         {
