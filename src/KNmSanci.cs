@@ -307,7 +307,7 @@ namespace KNmSanciBD
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return -1;
             }
             catch (Exception ex)
             {
@@ -552,13 +552,15 @@ namespace KNmSanciBD
         }
         /// <summary>
         /// The address values are stored so that InicializaServer can rebuild the channel later.
-        /// Every call goes through the new channel from this point on.
+        /// Every call goes through the new channel from this point on; the previous one is aborted.
         /// </summary>
         public void Set_Appserver(String valueA, String valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
 
+            if (com != null)
+                ((IClientChannel)com).Abort();
             var factory = new ServiceWrapper<ISanctionService>(valueA, valueB);
             com = factory.Channel;
             ((IClientChannel)com).Faulted += OnChannelFaulted;

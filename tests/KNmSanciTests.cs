@@ -59,7 +59,7 @@ namespace KNmSanciBD.Tests
         }
 
         [Fact]
-        public void ProgramLogin_AcceptsAUserRefusesAnEmptyOneAndWrapsABadArgument()
+        public void ProgramLogin_AcceptsAUserRefusesAnEmptyOneOrATimeoutAndWrapsABadArgument()
         {
             Object dataOut;
             String txtError;
@@ -70,6 +70,9 @@ namespace KNmSanciBD.Tests
             Assert.Equal("Usuario vacio", txtError);
 
             Assert.Throws<COMException>(() => server.ProgramLogin("ana", out dataOut, out txtError));
+
+            host.Close();
+            Assert.NotEqual(0, server.ProgramLogin(new Object[] { "ana" }, out dataOut, out txtError));
         }
 
         [Fact]
