@@ -18,7 +18,7 @@ namespace KNmSanciBD
         /// This must be called before any other member, because every call goes through the channel
         /// it creates.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         /// <summary>
         /// A return value of 0 is treated as a successful login when the channel is re-established.
         /// </summary>
@@ -50,8 +50,8 @@ namespace KNmSanciBD
         private Object g_data_in;
         private Object g_data_out;
         private String g_Txterror;
-        private String g_valueA;
-        private String g_valueB;
+        private String g_host;
+        private String g_port;
 
         public Object AS_ApplyUpdates(string ProviderName, Object Delta, Int32 MaxErrors, out Int32 ErrorCount, ref Object OwnerData)
         {
@@ -546,7 +546,7 @@ namespace KNmSanciBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) != 0)
                 throw new COMException(g_Txterror);
         }
@@ -554,15 +554,14 @@ namespace KNmSanciBD
         /// The address values are stored so that InicializaServer can rebuild the channel later.
         /// Every call goes through the new channel from this point on; the previous one is aborted.
         /// </summary>
-        public void Set_Appserver(String valueA, String valueB)
+        public void Set_Appserver(String host, String port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
 
             if (com != null)
                 ((IClientChannel)com).Abort();
-            var factory = new ServiceWrapper<ISanctionService>(valueA, valueB);
-            com = factory.Channel;
+            com = new ServiceWrapper<ISanctionService>(host, port).Channel;
             ((IClientChannel)com).Faulted += OnChannelFaulted;
         }
         private void OnChannelFaulted(object sender, EventArgs e)

@@ -4,15 +4,14 @@ namespace KactusDiscovery
 {
     /// <summary>
     /// Crea el "channel" WCF hacia el servidor de aplicaciones.
-    /// valueA es el host del servidor y valueB su puerto; el servicio atiende en
-    /// net.tcp://valueA:valueB/[nombre del contrato].
+    /// El servicio atiende en net.tcp://host:port/[nombre del contrato].
     /// </summary>
     public class ServiceWrapper<T>
     {
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
             var binding = new NetTcpBinding(SecurityMode.None);
-            var factory = new ChannelFactory<T>(binding, "net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+            var factory = new ChannelFactory<T>(binding, "net.tcp://" + host + ":" + port + "/" + typeof(T).Name);
             Channel = factory.CreateChannel();
         }
 
