@@ -80,7 +80,7 @@ namespace KNmSanciBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -128,7 +128,7 @@ namespace KNmSanciBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -166,7 +166,7 @@ namespace KNmSanciBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -191,7 +191,7 @@ namespace KNmSanciBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -216,7 +216,7 @@ namespace KNmSanciBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -241,7 +241,7 @@ namespace KNmSanciBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -265,7 +265,7 @@ namespace KNmSanciBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -341,11 +341,11 @@ namespace KNmSanciBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -365,11 +365,11 @@ namespace KNmSanciBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -388,11 +388,11 @@ namespace KNmSanciBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -416,11 +416,11 @@ namespace KNmSanciBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -441,11 +441,11 @@ namespace KNmSanciBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -465,11 +465,11 @@ namespace KNmSanciBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -492,11 +492,11 @@ namespace KNmSanciBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -520,11 +520,11 @@ namespace KNmSanciBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -536,7 +536,7 @@ namespace KNmSanciBD
         /// This is the text shown for timeouts and communication failures in most wrappers, in
         /// place of the exception's message.
         /// </summary>
-        private String Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private String InactivityMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         /// <summary>
         /// Rebuilds the channel from the last address values and logs in again with the last login
