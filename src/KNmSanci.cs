@@ -329,11 +329,11 @@ namespace KNmSanciBD
                 __pDataIN = (System.Object[])pDataIN;
             try
             {
-                Object[] obj1;
-                Int32 obj2;
-                obj2 = com.Generic(__pDataIN, out obj1);
-                pDataOUT = obj1;
-                return obj2;
+                Object[] __pDataOUT;
+                Int32 obj;
+                obj = com.Generic(__pDataIN, out __pDataOUT);
+                pDataOUT = __pDataOUT;
+                return obj;
             }
             catch (FaultException ex)
             {
@@ -432,8 +432,7 @@ namespace KNmSanciBD
             try
             {
                 Object[] __pDataIN = (System.Object[])pDataIN;
-                Int32 obj = com.GenerarRMT(__pDataIN);
-                return obj;
+                return com.GenerarRMT(__pDataIN);
             }
             catch (FaultException ex)
             {
@@ -481,10 +480,10 @@ namespace KNmSanciBD
             try
             {
                 Object[] _pDataIN = (Object[])pDataIN;
-                Object[] obj;
-                Int32 obj1 = com.EjecutarSQL(_pDataIN, out obj, out pStError);
-                pDataOUT = obj;
-                return obj1;
+                Object[] _pDataOUT;
+                Int32 obj = com.EjecutarSQL(_pDataIN, out _pDataOUT, out pStError);
+                pDataOUT = _pDataOUT;
+                return obj;
             }
             catch (FaultException ex)
             {
