@@ -99,7 +99,7 @@ namespace KNmSanciBD
                 Params = "";
 
             Object[] __Params;
-            if ((Params is Object[]) && !(Params is System.DBNull))
+            if (Params is Object[])
                 __Params = (System.Object[])Params;
             else
             {
@@ -294,14 +294,7 @@ namespace KNmSanciBD
             }
             catch (CommunicationException ex)
             {
-                if (((IClientChannel)com).State != CommunicationState.Opened)
-                {
-                    throw new COMException(ex.Message);
-                }
-                else
-                {
-                    throw new COMException(ex.Message);
-                }
+                throw new COMException(ex.Message);
             }
             catch (TimeoutException ex)
             {
